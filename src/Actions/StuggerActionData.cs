@@ -1,0 +1,28 @@
+namespace Code.OfficeGame.BattleMode.Actions
+{
+    /// <summary>
+    /// TransitionFrames defaults to 60 ticks, which is one second.
+    /// </summary>
+    public class StuggerActionData : BattleActionData
+    {
+        public int CurrentFrame = 0;
+        public int TransitionFrames = 60;
+        public override BattleActionData GetSnapshot()
+        {
+            var snapshot = new AttackBattleActionData()
+            {
+                TotalFrames = TotalFrames,
+                CurrentFrame = CurrentFrame
+            };
+            return snapshot;
+        }
+
+        public override void RestoreSnapshot(BattleActionData snapshot)
+        {
+            if (snapshot is not AttackBattleActionData actionData)
+                return;
+            TotalFrames = actionData.TotalFrames;
+            CurrentFrame = actionData.CurrentFrame;
+        }
+    }
+}
