@@ -1,0 +1,7 @@
+namespace Code.OfficeGame.BattleMode.HitBoxes
+{
+    public enum HitBoxPartType
+    {
+        RightHand
+    }
+}

@@ -1,0 +1,6 @@
+namespace Code.Infrastructure.Camera
+{
+    public abstract class CameraBaseState
+    {
+    }
+}
