@@ -1,57 +1,75 @@
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using Code.Infrastructure.Utils;
 using Code.OfficeGame.BattleMode;
 using Code.OfficeGame.BattleMode.Actions.Player;
 using Code.OfficeGame.BattleMode.HitBoxes;
 using Code.OfficeGame.BattleMode.Marker;
+using Code.OfficeGame.BattleMode.Timeline;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The stand-in is one world for the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary> Plays the example's scene through the player loop, one tick a frame. </summary>
 public class BattleTests
 {
-    public BattleTests() => PlayerLoop.NewScene();
+    private readonly BattleModeEntryPoint _battle;
+    private EntityProperties Knight => _battle.entities[0];
+    private EntityProperties Rogue => _battle.entities[1];
 
-    /// <summary> An entity as the scene loads it: fields filled before Awake. </summary>
-    private static EntityProperties Entity(string name, Vector3 position)
+    public BattleTests()
     {
-        var gameObject = new GameObject(name) { layer = LayerMask.NameToLayer("HitBox") };
-        gameObject.SetActive(false);
-        gameObject.transform.position = position;
-        gameObject.AddComponent<BoxCollider>();
-        var hand = gameObject.AddComponent<BoxCollider>();
-        hand.center = Vector3.forward * 0.75f;
-        var entity = gameObject.AddComponent<EntityProperties>();
-        entity.hitBoxes = gameObject.AddComponent<EntityHitBoxes>();
-        typeof(EntityHitBoxes).GetField("bodyParts", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(entity.hitBoxes, new Dictionary<HitBoxPartType, BoxCollider> { [HitBoxPartType.RightHand] = hand });
-        gameObject.SetActive(true);
-        return entity;
+        PlayerLoop.NewScene();
+        _battle = BattleScene.Build();
+    }
+
+    private static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            PlayerLoop.RunFrame(BattleTimeline.TickDelta);
+    }
+
+    private static void Keys(params KeyCode[] keys)
+    {
+        foreach (var key in keys)
+        {
+            Input.Press(key);
+            Frames(1);
+        }
+    }
+
+    private bool MenuOpen => _battle.decisionPanel.gameObject.activeSelf;
+    private static string Screen => string.Join("\n", Object.FindObjectsOfType<Text>().Select(x => x.text));
+    private static int Markers => Object.FindObjectsOfType<PlayerDecisionMarker>().Length;
+
+    private void UntilMenu()
+    {
+        for (int i = 0; i < 1000 && !MenuOpen; i++)
+            Frames(1);
+        Assert.True(MenuOpen);
     }
 
     [Fact]
     public void HitBoxesReportOtherEntitiesOnTheHitBoxLayerOnly()
     {
-        var knight = Entity("Knight", Vector3.zero);
-        var rogue = Entity("Rogue", new Vector3(0, 0, 1.5f));
+        Rogue.transform.position = new Vector3(0, 0, 1.5f);
         new GameObject("Wall").AddComponent<BoxCollider>().transform.position = Vector3.forward;
         var hits = new List<Collider>();
 
-        knight.hitBoxes.CheckHitsForCurrentFrame(hits.Add, HitBoxPartType.RightHand);
+        Knight.hitBoxes.CheckHitsForCurrentFrame(hits.Add, HitBoxPartType.RightHand);
 
-        Assert.Equal(new Collider[] { rogue.GetComponent<BoxCollider>() }, hits);
+        Assert.Equal(new Collider[] { Rogue.GetComponent<BoxCollider>() }, hits);
     }
 
     [Fact]
     public void MarkersAreHiddenCopiesDestroyedOnRelease()
     {
-        var prefab = new GameObject("Marker").AddComponent<PlayerDecisionMarker>();
-        var config = ScriptableObject.CreateInstance<PlayerDecisionMarkerConfig>();
-        config.PlayerDecisionMarkerPrefab = prefab;
-        var markerManager = new MarkerManager(new SingleConfig<PlayerDecisionMarkerConfig>(config));
+        var prefab = _battle.markerConfig.PlayerDecisionMarkerPrefab;
+        prefab.gameObject.SetActive(true);
+        var markerManager = new MarkerManager(new SingleConfig<PlayerDecisionMarkerConfig>(_battle.markerConfig));
 
         var marker = markerManager.GetMarkerInstance();
         Assert.NotSame(prefab, marker);
@@ -60,5 +78,59 @@ public class BattleTests
         markerManager.ReleaseMarkerInstance(marker);
         Assert.True(marker.destroyCancellationToken.IsCancellationRequested);
         Assert.False(prefab.destroyCancellationToken.IsCancellationRequested);
+    }
+
+    [Fact]
+    public void BothMoveAndTheFirstToArriveDecidesAgain()
+    {
+        Frames(1);
+        Assert.Contains("Frame 0", Screen);
+        Keys(KeyCode.Alpha1, KeyCode.D, KeyCode.D, KeyCode.Return);
+        Keys(KeyCode.Alpha1, KeyCode.W, KeyCode.Return);
+
+        UntilMenu();
+
+        Assert.Contains("Frame 20", Screen);
+        Assert.Contains("Previous action: Movement", Screen);
+        Assert.Equal(new Vector3(4, 0, 1), Rogue.transform.position);
+        Assert.Equal(new Vector3(1, 0, 0), Knight.transform.position);
+    }
+
+    [Fact]
+    public void AnEmptyNumberAndEscapeBringTheMenuBack()
+    {
+        Frames(1);
+        Keys(KeyCode.Alpha9);
+        Assert.True(MenuOpen);
+        Assert.Equal(0, Markers);
+
+        Keys(KeyCode.Alpha1);
+        Assert.False(MenuOpen);
+        Assert.Equal(1, Markers);
+
+        Keys(KeyCode.Escape);
+        Assert.True(MenuOpen);
+        Assert.Equal(0, Markers);
+    }
+
+    [Fact]
+    public void PreviewLoopsFromTheStartAndLeavesEntitiesWhereTheyStood()
+    {
+        Frames(1);
+        Keys(KeyCode.Alpha1, KeyCode.D);
+        // Each pass plays the walk's 20 ticks.
+        Frames(10);
+        var firstPass = Knight.transform.position;
+        Assert.NotEqual(Vector3.zero, firstPass);
+        Frames(40);
+        Assert.Equal(firstPass, Knight.transform.position);
+        Assert.Contains("Frame 0", Screen);
+
+        Keys(KeyCode.Escape);
+        Assert.Equal(Vector3.zero, Knight.transform.position);
+        Keys(KeyCode.Alpha1, KeyCode.D);
+        Frames(5);
+        Keys(KeyCode.Return);
+        Assert.Equal(Vector3.zero, Knight.transform.position);
     }
 }

@@ -182,8 +182,8 @@ namespace Code.OfficeGame.BattleMode.Timeline
 
         /// <summary>
         /// Writes snapshot state back into the live entries. If the live action type differs from
-        /// the snapshot, the snapshot object itself replaces the entry; otherwise its values are
-        /// copied in.
+        /// the snapshot, a copy of the snapshot replaces the entry; otherwise its values are
+        /// copied in. The snapshots themselves are never ticked, so every pass starts alike.
         /// </summary>
         private void RestoreFromSnapshots(Dictionary<EntityId, EntityProperties> entities, Dictionary<EntityId, BattleActionDecisionResult> resultsSnapshots,
             Dictionary<EntityId, BattleActionData> actionDataSnapshots, Dictionary<EntityId, EntitySnapshot> entitySnapshots)
@@ -196,19 +196,19 @@ namespace Code.OfficeGame.BattleMode.Timeline
                 
                 bool isReplaced = false;
                 // TryAdd covers an entry that a preview pass removed after its action finished.
-                if (!_actionDecisionResults.TryAdd(entityId, actionDecisionResult))
+                if (!_actionDecisionResults.TryAdd(entityId, actionDecisionResult.GetSnapshot()))
                 {
                     isReplaced = actionDecisionResult.ActionType != _actionDecisionResults[entityId].ActionType;
                     if(isReplaced)
-                        _actionDecisionResults[entityId] = actionDecisionResult;
+                        _actionDecisionResults[entityId] = actionDecisionResult.GetSnapshot();
                     else
                         _actionDecisionResults[entityId]?.RestoreSnapshot(actionDecisionResult);
                 }
 
-                if (!_battleActionDatas.TryAdd(entityId, battleActionData))
+                if (!_battleActionDatas.TryAdd(entityId, battleActionData.GetSnapshot()))
                 {
                     if(isReplaced)
-                        _battleActionDatas[entityId] = battleActionData;
+                        _battleActionDatas[entityId] = battleActionData.GetSnapshot();
                     else
                         _battleActionDatas[entityId]?.RestoreSnapshot(battleActionData);
                 }
@@ -338,10 +338,11 @@ namespace Code.OfficeGame.BattleMode.Timeline
                     await _battleActionDecisionPanel.Close(ctx);
                     decisionResult = await _battleActionDeciders[deciderType].GetDecision();
                     decisionResult.ActionType = decidedActionType;
-                    actionData = _battleActions[decidedActionType].MountAndGetFrames(entity, decisionResult);
                     
                     previewCancellationToken.Cancel();
                     previewCancellationToken.Dispose();
+                    // Mounted once the cancelled preview has put the entities back.
+                    actionData = _battleActions[decidedActionType].MountAndGetFrames(entity, decisionResult);
 
                     switch (decisionResult.ResultCode)
                     {
