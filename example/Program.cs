@@ -48,7 +48,7 @@ public static class BattleScene
 
         var entity = gameObject.AddComponent<EntityProperties>();
         entity.animator = gameObject.AddComponent<Animator>();
-        entity.battleActionTypes = new[] { BattleActionType.Movement };
+        entity.battleActionTypes = new[] { BattleActionType.Movement, BattleActionType.Wait };
         entity.hitBoxes = gameObject.AddComponent<EntityHitBoxes>();
         Serialize(entity.hitBoxes, "bodyParts", new Dictionary<HitBoxPartType, BoxCollider> { [HitBoxPartType.RightHand] = hand });
         gameObject.SetActive(true);
@@ -75,7 +75,7 @@ public static class Program
 {
     public static void Main()
     {
-        Console.WriteLine("Keys, one a line: a number picks an action; w/a/s/d move the marker; " +
+        Console.WriteLine("Keys, one a line: a number picks an action; w/a/s/d move the marker, w/s change the frames; " +
                           "an empty line confirms; esc cancels; any other line shows the screen. End of input quits.");
         var menu = BattleScene.Build().decisionPanel.gameObject;
         var lines = new BlockingCollection<string>();

@@ -31,8 +31,8 @@ namespace Code.OfficeGame.BattleMode
 
             var battleTimeline = new BattleTimeline(
                 timelinePanel,
-                new BattleAction[] { new MovementBattleAction() },
-                new BattleActionDecider[] { new PlayerPointDecider(markerManager) },
+                new BattleAction[] { new MovementBattleAction(), new WaitBattleAction() },
+                new BattleActionDecider[] { new PlayerPointDecider(markerManager), new PlayerFramesDecider() },
                 decisionPanel,
                 cameraStateMachine);
             battleTimeline.RunBattleLoopAsync(entities, destroyCancellationToken).Forget();

@@ -133,4 +133,17 @@ public class BattleTests
         Keys(KeyCode.Return);
         Assert.Equal(Vector3.zero, Knight.transform.position);
     }
+
+    [Fact]
+    public void WaitDecidesAgainWhenTheBattleFrameReachesItsFrames()
+    {
+        Frames(1);
+        Keys(KeyCode.Alpha2, KeyCode.W, KeyCode.Return);
+        Keys(KeyCode.Alpha2, KeyCode.W, KeyCode.W, KeyCode.Return);
+
+        UntilMenu();
+
+        Assert.Contains("Frame 70", Screen);
+        Assert.Contains("Previous action: Wait", Screen);
+    }
 }
