@@ -48,7 +48,7 @@ public static class BattleScene
 
         var entity = gameObject.AddComponent<EntityProperties>();
         entity.animator = gameObject.AddComponent<Animator>();
-        entity.battleActionTypes = new[] { BattleActionType.Movement, BattleActionType.Wait };
+        entity.battleActionTypes = new[] { BattleActionType.Movement, BattleActionType.Wait, BattleActionType.Attack };
         entity.hitBoxes = gameObject.AddComponent<EntityHitBoxes>();
         Serialize(entity.hitBoxes, "bodyParts", new Dictionary<HitBoxPartType, BoxCollider> { [HitBoxPartType.RightHand] = hand });
         gameObject.SetActive(true);

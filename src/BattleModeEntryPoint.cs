@@ -31,7 +31,7 @@ namespace Code.OfficeGame.BattleMode
 
             var battleTimeline = new BattleTimeline(
                 timelinePanel,
-                new BattleAction[] { new MovementBattleAction(), new WaitBattleAction() },
+                new BattleAction[] { new MovementBattleAction(), new AttackBattleAction(), new WaitBattleAction(), new StuggerAction() },
                 new BattleActionDecider[] { new PlayerPointDecider(markerManager), new PlayerFramesDecider() },
                 decisionPanel,
                 cameraStateMachine);

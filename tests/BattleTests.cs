@@ -146,4 +146,26 @@ public class BattleTests
         Assert.Contains("Frame 70", Screen);
         Assert.Contains("Previous action: Wait", Screen);
     }
+
+    [Theory]
+    [InlineData(1.5f, 74, "Stugger")] // beside the Knight: staggered from frame 15 for 60 ticks
+    [InlineData(4f, 100, "Wait")] // out of reach: nobody is staggered
+    public void AttackStaggersWhomItReachesThroughAPreview(float rogueX, int frame, string previousAction)
+    {
+        Rogue.transform.position = new Vector3(rogueX, 0, 0);
+        Frames(1);
+        Keys(KeyCode.Alpha3, KeyCode.D, KeyCode.Return);
+        Keys(KeyCode.Alpha2, KeyCode.W, KeyCode.W, KeyCode.W, KeyCode.W, KeyCode.Return);
+        UntilMenu();
+        Assert.Contains("Frame 30", Screen);
+
+        // The Knight's next wait previews past the end of the stagger before it is confirmed.
+        Keys(KeyCode.Alpha2, KeyCode.W, KeyCode.W);
+        Frames(90);
+        Keys(KeyCode.Return);
+        UntilMenu();
+
+        Assert.Contains($"Frame {frame}", Screen);
+        Assert.Contains($"Previous action: {previousAction}", Screen);
+    }
 }

@@ -9,7 +9,7 @@ namespace Code.OfficeGame.BattleMode.Actions
         public int TransitionFrames = 60;
         public override BattleActionData GetSnapshot()
         {
-            var snapshot = new AttackBattleActionData()
+            var snapshot = new StuggerActionData()
             {
                 TotalFrames = TotalFrames,
                 CurrentFrame = CurrentFrame
@@ -19,7 +19,7 @@ namespace Code.OfficeGame.BattleMode.Actions
 
         public override void RestoreSnapshot(BattleActionData snapshot)
         {
-            if (snapshot is not AttackBattleActionData actionData)
+            if (snapshot is not StuggerActionData actionData)
                 return;
             TotalFrames = actionData.TotalFrames;
             CurrentFrame = actionData.CurrentFrame;
