@@ -1,21 +1,14 @@
 namespace Code.OfficeGame.BattleMode.Actions.Deciders
 {
     /// <summary>
-    /// Carries no parameters; subclasses copy theirs in snapshots.
+    /// Carries no parameters. A snapshot is a copy of every field, so subclasses only restore theirs.
     /// </summary>
     public class BattleActionDecisionResult
     {
         public BattleActionType ActionType;
         public BattleActionDecisionResultCode ResultCode;
 
-        public virtual BattleActionDecisionResult GetSnapshot()
-        {
-            return new BattleActionDecisionResult()
-            {
-                ActionType = ActionType,
-                ResultCode = ResultCode
-            };
-        }
+        public BattleActionDecisionResult GetSnapshot() => (BattleActionDecisionResult)MemberwiseClone();
 
         public virtual void RestoreSnapshot(BattleActionDecisionResult snapshot)
         {

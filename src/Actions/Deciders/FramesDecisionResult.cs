@@ -4,16 +4,6 @@ namespace Code.OfficeGame.BattleMode.Actions.Deciders
     {
         public int Frames;
 
-        public override BattleActionDecisionResult GetSnapshot()
-        {
-            return new FramesDecisionResult()
-            {
-                ActionType = ActionType,
-                ResultCode = ResultCode,
-                Frames = Frames
-            };
-        }
-
         public override void RestoreSnapshot(BattleActionDecisionResult snapshot)
         {
             base.RestoreSnapshot(snapshot);

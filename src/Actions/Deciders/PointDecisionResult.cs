@@ -6,16 +6,6 @@ namespace Code.OfficeGame.BattleMode.Actions.Deciders
     {
         public Vector3 Point;
 
-        public override BattleActionDecisionResult GetSnapshot()
-        {
-            return new PointDecisionResult()
-            {
-                ActionType = ActionType,
-                ResultCode = ResultCode,
-                Point = Point
-            };
-        }
-
         public override void RestoreSnapshot(BattleActionDecisionResult snapshot)
         {
             base.RestoreSnapshot(snapshot);
