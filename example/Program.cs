@@ -26,8 +26,8 @@ public static class BattleScene
         var markerConfig = ScriptableObject.CreateInstance<PlayerDecisionMarkerConfig>();
         markerConfig.PlayerDecisionMarkerPrefab = marker;
 
-        var timelinePanel = Loaded<BattleTimelinePanel>("Timeline panel", true, ("frameText", typeof(Text)), ("previousActionText", typeof(Text)));
-        var decisionPanel = Loaded<BattleActionDecisionPanel>("Decision panel", false, ("menuText", typeof(Text)));
+        var timelinePanel = Loaded<BattleTimelinePanel>("Timeline panel", true, "frameText", "previousActionText");
+        var decisionPanel = Loaded<BattleActionDecisionPanel>("Decision panel", false, "menuText");
 
         var entryPoint = new GameObject("Battle").AddComponent<BattleModeEntryPoint>();
         entryPoint.timelinePanel = timelinePanel;
@@ -55,14 +55,14 @@ public static class BattleScene
         return entity;
     }
 
-    /// <summary> A panel whose serialized fields each get a new component of the given type. </summary>
-    private static T Loaded<T>(string name, bool active, params (string field, Type type)[] fields) where T : MonoBehaviour, new()
+    /// <summary> A panel whose serialized text fields each get a Text of their own. </summary>
+    private static T Loaded<T>(string name, bool active, params string[] textFields) where T : MonoBehaviour, new()
     {
         var gameObject = new GameObject(name);
         gameObject.SetActive(false);
         var panel = gameObject.AddComponent<T>();
-        foreach (var (field, type) in fields)
-            Serialize(panel, field, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(gameObject, null));
+        foreach (var field in textFields)
+            Serialize(panel, field, gameObject.AddComponent<Text>());
         gameObject.SetActive(active);
         return panel;
     }
