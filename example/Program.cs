@@ -50,7 +50,7 @@ public static class BattleScene
         entity.animator = gameObject.AddComponent<Animator>();
         entity.battleActionTypes = new[] { BattleActionType.Movement, BattleActionType.Wait, BattleActionType.Attack };
         entity.hitBoxes = gameObject.AddComponent<EntityHitBoxes>();
-        Serialize(entity.hitBoxes, "bodyParts", new Dictionary<HitBoxPartType, BoxCollider> { [HitBoxPartType.RightHand] = hand });
+        Serialize(entity.hitBoxes, "bodyPartColliders", new[] { new EntityHitBoxes.BodyPart { partType = HitBoxPartType.RightHand, boxCollider = hand } });
         gameObject.SetActive(true);
         return entity;
     }

@@ -1,22 +1,34 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Code.OfficeGame.BattleMode.HitBoxes
 {
     public class EntityHitBoxes : MonoBehaviour
     {
+        /// <summary> One entry of bodyParts, which Awake builds: the engine serializes no dictionary. </summary>
+        [Serializable]
+        public struct BodyPart
+        {
+            public HitBoxPartType partType;
+            public BoxCollider boxCollider;
+        }
+
+        [SerializeField] 
+        private BodyPart[] bodyPartColliders;
+
         /// <summary>
         /// Starts empty-keyed lookups from this map; a part missing from it throws
         /// KeyNotFoundException in CheckHitsForCurrentFrame.
         /// </summary>
-        [SerializeField] 
         private Dictionary<HitBoxPartType, BoxCollider> bodyParts;
         
         private LayerMask _hitBoxLayerMask;
 
         private void Awake()
         {
+            bodyParts = bodyPartColliders.ToDictionary(x => x.partType, x => x.boxCollider);
             // Colliders stay disabled and serve only as shapes for the overlap query.
             foreach (var boxCollider in bodyParts.Values)
             {
