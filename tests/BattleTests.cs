@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Code.Infrastructure.Utils;
 using Code.OfficeGame.BattleMode;
 using Code.OfficeGame.BattleMode.Actions.Player;
@@ -131,6 +132,22 @@ public class BattleTests
         Keys(KeyCode.Alpha1, KeyCode.D);
         Frames(5);
         Keys(KeyCode.Return);
+        Assert.Equal(Vector3.zero, Knight.transform.position);
+    }
+
+    [Theory]
+    [InlineData(true)] // the battle is cancelled
+    [InlineData(false)] // the deciding entity is gone, so its decider throws
+    public void PreviewStopsWhenTheBattleOrItsDeciderEnds(bool battleEnds)
+    {
+        Frames(1);
+        Keys(KeyCode.Alpha1, KeyCode.D, KeyCode.Return);
+        Keys(KeyCode.Alpha1, KeyCode.D);
+        Frames(10);
+        // As in a frame, where continuations run at once and not in the test runner's context.
+        SynchronizationContext.SetSynchronizationContext(null);
+        Object.Destroy(battleEnds ? _battle.gameObject : Rogue.gameObject);
+        Frames(25);
         Assert.Equal(Vector3.zero, Knight.transform.position);
     }
 

@@ -327,40 +327,49 @@ namespace Code.OfficeGame.BattleMode.Timeline
                 _battleActionDeciders[deciderType].MountDecider(entity);
 
                 // Each Deciding result cancels the previous preview and starts a new one with its
-                // own token source.
+                // own token source, linked to the battle's.
                 var previewCancellationToken = new CancellationTokenSource();
-
-                while (!ctx.IsCancellationRequested)
+                try
                 {
-                    Cursor.lockState = CursorLockMode.Locked;
-                    ((CameraBattleModeState)_cameraStateMachine.CurrentBaseState).battleDeciding = false;
-
-                    await _battleActionDecisionPanel.Close(ctx);
-                    decisionResult = await _battleActionDeciders[deciderType].GetDecision();
-                    decisionResult.ActionType = decidedActionType;
-                    
-                    previewCancellationToken.Cancel();
-                    previewCancellationToken.Dispose();
-                    // Mounted once the cancelled preview has put the entities back.
-                    actionData = _battleActions[decidedActionType].MountAndGetFrames(entity, decisionResult);
-
-                    switch (decisionResult.ResultCode)
+                    while (!ctx.IsCancellationRequested)
                     {
-                        case BattleActionDecisionResultCode.Deciding:
-                            // The preview reads the live dictionaries, so the candidate has to be
-                            // stored before it starts.
-                            _actionDecisionResults[entityId] = decisionResult;
-                            _battleActionDatas[entityId] = actionData;
+                        Cursor.lockState = CursorLockMode.Locked;
+                        ((CameraBattleModeState)_cameraStateMachine.CurrentBaseState).battleDeciding = false;
 
-                            previewCancellationToken = new CancellationTokenSource();
-                            PreviewBattleLoopAsync(actionData.TotalFrames, _entities, previewCancellationToken.Token).Forget();
-                            continue;
+                        await _battleActionDecisionPanel.Close(ctx);
+                        decisionResult = await _battleActionDeciders[deciderType].GetDecision();
+                        decisionResult.ActionType = decidedActionType;
+                    
+                        previewCancellationToken.Cancel();
+                        previewCancellationToken.Dispose();
+                        // Mounted once the cancelled preview has put the entities back.
+                        actionData = _battleActions[decidedActionType].MountAndGetFrames(entity, decisionResult);
+
+                        switch (decisionResult.ResultCode)
+                        {
+                            case BattleActionDecisionResultCode.Deciding:
+                                // The preview reads the live dictionaries, so the candidate has to be
+                                // stored before it starts.
+                                _actionDecisionResults[entityId] = decisionResult;
+                                _battleActionDatas[entityId] = actionData;
+
+                                previewCancellationToken = CancellationTokenSource.CreateLinkedTokenSource(ctx);
+                                PreviewBattleLoopAsync(actionData.TotalFrames, _entities, previewCancellationToken.Token).Forget();
+                                continue;
                         
-                        case BattleActionDecisionResultCode.CancelDecision:
-                            decidedActionType = BattleActionType.None;
-                            break;
+                            case BattleActionDecisionResultCode.CancelDecision:
+                                decidedActionType = BattleActionType.None;
+                                break;
+                        }
+                        break;
                     }
-                    break;
+                }
+                finally
+                {
+                    // Stops a preview still running when the battle is cancelled or the decider throws.
+                    if (!previewCancellationToken.IsCancellationRequested)
+                        previewCancellationToken.Cancel();
+                    previewCancellationToken.Dispose();
                 }
                 _battleActionDeciders[deciderType].UnmountDecider();
             }
