@@ -1,7 +1,7 @@
 namespace Code.OfficeGame.BattleMode.Actions
 {
     /// <summary>
-    /// Snapshots keep TotalFrames and CurrentFrame only.
+    /// Snapshots keep TotalFrames, CurrentFrame and Finished only.
     /// </summary>
     public class AttackBattleActionData : BattleActionData
     {
@@ -12,7 +12,8 @@ namespace Code.OfficeGame.BattleMode.Actions
             var snapshot = new AttackBattleActionData()
             {
                 TotalFrames = TotalFrames,
-                CurrentFrame = CurrentFrame
+                CurrentFrame = CurrentFrame,
+                Finished = Finished
             };
             return snapshot;
         }
@@ -23,6 +24,7 @@ namespace Code.OfficeGame.BattleMode.Actions
                 return;
             TotalFrames = actionData.TotalFrames;
             CurrentFrame = actionData.CurrentFrame;
+            Finished = actionData.Finished;
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.AI;
 namespace Code.OfficeGame.BattleMode.Actions
 {
     /// <summary>
-    /// Position, Rotation, Path and corner progress are kept for snapshot and restore.
+    /// Position, Rotation, Path, corner progress and the flags are kept for snapshot and restore.
     /// </summary>
     public class MovementBattleActionData : BattleActionData
     {
@@ -32,6 +32,8 @@ namespace Code.OfficeGame.BattleMode.Actions
                 Path = Path,
                 Corners = nextCorners,
                 CurrentCornerIndex = CurrentCornerIndex,
+                WasStarted = WasStarted,
+                Finished = Finished,
             };
         }
 
@@ -45,6 +47,8 @@ namespace Code.OfficeGame.BattleMode.Actions
             Rotation = actionData.Rotation;
             Path = actionData.Path;
             CurrentCornerIndex = actionData.CurrentCornerIndex;
+            WasStarted = actionData.WasStarted;
+            Finished = actionData.Finished;
             if (actionData.Corners != null)
             {
                 // The existing array is reused when its length matches.

@@ -7,12 +7,13 @@ namespace Code.OfficeGame.BattleMode.Actions
     {
         public override BattleActionData GetSnapshot()
         {
-            return new NoneBattleActionData();
+            return new NoneBattleActionData() { TotalFrames = TotalFrames, Finished = Finished };
         }
 
         public override void RestoreSnapshot(BattleActionData snapshot)
         {
             TotalFrames = snapshot.TotalFrames;
+            Finished = snapshot.Finished;
         }
     }
 }

@@ -12,7 +12,8 @@ namespace Code.OfficeGame.BattleMode.Actions
             var snapshot = new StuggerActionData()
             {
                 TotalFrames = TotalFrames,
-                CurrentFrame = CurrentFrame
+                CurrentFrame = CurrentFrame,
+                Finished = Finished
             };
             return snapshot;
         }
@@ -23,6 +24,7 @@ namespace Code.OfficeGame.BattleMode.Actions
                 return;
             TotalFrames = actionData.TotalFrames;
             CurrentFrame = actionData.CurrentFrame;
+            Finished = actionData.Finished;
         }
     }
 }

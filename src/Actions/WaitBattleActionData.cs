@@ -1,7 +1,7 @@
 namespace Code.OfficeGame.BattleMode.Actions
 {
     /// <summary>
-    /// Snapshots keep TotalFrames and WaitFrames.
+    /// Snapshots keep TotalFrames, WaitFrames and the flags.
     /// </summary>
     public class WaitBattleActionData : BattleActionData
     {
@@ -13,6 +13,8 @@ namespace Code.OfficeGame.BattleMode.Actions
             {
                 TotalFrames = TotalFrames,
                 WaitFrames = WaitFrames,
+                StartedWaiting = StartedWaiting,
+                Finished = Finished,
             };
         }
 
@@ -22,6 +24,8 @@ namespace Code.OfficeGame.BattleMode.Actions
             if (snapshot is not WaitBattleActionData actionData)
                 return;
             WaitFrames = actionData.WaitFrames;
+            StartedWaiting = actionData.StartedWaiting;
+            Finished = actionData.Finished;
         }
     }
 }
