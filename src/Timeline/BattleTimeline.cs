@@ -328,7 +328,7 @@ namespace Code.OfficeGame.BattleMode.Timeline
 
                 // Each Deciding result cancels the previous preview and starts a new one with its
                 // own token source, linked to the battle's.
-                var previewCancellationToken = new CancellationTokenSource();
+                var previewCancellationSource = new CancellationTokenSource();
                 try
                 {
                     while (!ctx.IsCancellationRequested)
@@ -340,8 +340,8 @@ namespace Code.OfficeGame.BattleMode.Timeline
                         decisionResult = await _battleActionDeciders[deciderType].GetDecision();
                         decisionResult.ActionType = decidedActionType;
                     
-                        previewCancellationToken.Cancel();
-                        previewCancellationToken.Dispose();
+                        previewCancellationSource.Cancel();
+                        previewCancellationSource.Dispose();
                         // Mounted once the cancelled preview has put the entities back.
                         actionData = _battleActions[decidedActionType].MountAndGetFrames(entity, decisionResult);
 
@@ -353,8 +353,8 @@ namespace Code.OfficeGame.BattleMode.Timeline
                                 _actionDecisionResults[entityId] = decisionResult;
                                 _battleActionDatas[entityId] = actionData;
 
-                                previewCancellationToken = CancellationTokenSource.CreateLinkedTokenSource(ctx);
-                                PreviewBattleLoopAsync(actionData.TotalFrames, _entities, previewCancellationToken.Token).Forget();
+                                previewCancellationSource = CancellationTokenSource.CreateLinkedTokenSource(ctx);
+                                PreviewBattleLoopAsync(actionData.TotalFrames, _entities, previewCancellationSource.Token).Forget();
                                 continue;
                         
                             case BattleActionDecisionResultCode.CancelDecision:
@@ -367,9 +367,9 @@ namespace Code.OfficeGame.BattleMode.Timeline
                 finally
                 {
                     // Stops a preview still running when the battle is cancelled or the decider throws.
-                    if (!previewCancellationToken.IsCancellationRequested)
-                        previewCancellationToken.Cancel();
-                    previewCancellationToken.Dispose();
+                    if (!previewCancellationSource.IsCancellationRequested)
+                        previewCancellationSource.Cancel();
+                    previewCancellationSource.Dispose();
                 }
                 _battleActionDeciders[deciderType].UnmountDecider();
             }
