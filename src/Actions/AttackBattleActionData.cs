@@ -9,13 +9,12 @@ namespace Code.OfficeGame.BattleMode.Actions
         public int TransitionFrames;
         public override BattleActionData GetSnapshot()
         {
-            var snapshot = new AttackBattleActionData()
+            return new AttackBattleActionData()
             {
                 TotalFrames = TotalFrames,
                 CurrentFrame = CurrentFrame,
                 Finished = Finished
             };
-            return snapshot;
         }
 
         public override void RestoreSnapshot(BattleActionData snapshot)

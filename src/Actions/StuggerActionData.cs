@@ -9,13 +9,12 @@ namespace Code.OfficeGame.BattleMode.Actions
         public int TransitionFrames = 60;
         public override BattleActionData GetSnapshot()
         {
-            var snapshot = new StuggerActionData()
+            return new StuggerActionData()
             {
                 TotalFrames = TotalFrames,
                 CurrentFrame = CurrentFrame,
                 Finished = Finished
             };
-            return snapshot;
         }
 
         public override void RestoreSnapshot(BattleActionData snapshot)
