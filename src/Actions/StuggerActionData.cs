@@ -1,12 +1,14 @@
+using Code.OfficeGame.BattleMode.Timeline;
+
 namespace Code.OfficeGame.BattleMode.Actions
 {
     /// <summary>
-    /// TransitionFrames defaults to 60 ticks, which is one second.
+    /// TransitionFrames defaults to one second of ticks.
     /// </summary>
     public class StuggerActionData : BattleActionData
     {
         public int CurrentFrame = 0;
-        public int TransitionFrames = 60;
+        public int TransitionFrames = BattleTimeline.TicksPerSecond;
         public override BattleActionData GetSnapshot()
         {
             return new StuggerActionData()
