@@ -19,7 +19,7 @@ namespace Code.OfficeGame.BattleMode.HitBoxes
         private BodyPart[] bodyPartColliders;
 
         /// <summary>
-        /// Starts empty-keyed lookups from this map; a part missing from it throws
+        /// Each part's collider, built in Awake; a part missing from it throws
         /// KeyNotFoundException in CheckHitsForCurrentFrame.
         /// </summary>
         private Dictionary<HitBoxPartType, BoxCollider> bodyParts;
